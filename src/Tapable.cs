@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Tapable : MonoBehaviour 
+{
+	public virtual bool Tapado { get; set; }
+}
