@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Cannon;
-using Assets.Scripts.World;
 using UnityEngine;
 using PathologicalGames;
 

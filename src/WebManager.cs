@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class WebManager : Singleton<WebManager> {
 
-    public const string WebServicesUrl = "http://game-service.example/SupremacyServiceAndroid/AndroidService.svc";
+    public static readonly string WebServicesUrl = Environment.GetEnvironmentVariable("WEB_SERVICES_URL") ?? "http://game-service.example/SupremacyServiceAndroid/AndroidService.svc";
 
     public void SaveUserData() {
         StartCoroutine(SaveUserDataAsync());

@@ -1,0 +1,21 @@
+public enum AudioKey
+{
+    ShipExplosion,
+    CannonShot,
+    ButtonClick,
+    ShowPause,
+    Coins,
+    MainMenuMusic,
+    StarMapMusic,
+    AsteroidExplosion,
+    Win,
+    InGameMusic,
+    TerrainInpact,
+    InsectDeath,
+    InsectImpact,
+    RaptorGrunido1,
+    RaptorGrunido2,
+    RaptorImpact,
+    RaptorRun,
+    HangarMusic
+}

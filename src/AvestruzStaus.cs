@@ -1,0 +1,8 @@
+public enum AvestruzStaus
+{
+    Idle,
+    Run,
+    Atack,
+    Death,
+    Impact
+}

@@ -1,0 +1,5 @@
+public enum FacebookResult
+{
+    Success,
+    Error
+}

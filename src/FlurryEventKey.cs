@@ -1,0 +1,12 @@
+public enum FlurryEventKey
+{
+    PurchaseGoldSucess,
+    PurchaseGoldError,
+    ConsumeProductError,
+    LevelPassed,
+    ActionAfterWin,
+    FacebookResult,
+    LevelLose,
+    ActionAfterLose,
+    PurchaseImprovement
+}

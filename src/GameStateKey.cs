@@ -1,0 +1,10 @@
+public enum GameStateKey
+{
+    AsteroidsLevel,
+    MineLevel,
+    VolcanoLevel,
+    Money,
+    Points,
+    UserName,
+    RegisteredUser
+}

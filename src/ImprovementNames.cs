@@ -1,0 +1,8 @@
+public enum ImprovementNames
+{
+    ReloadTimeLevel,
+    TemperatureReductionLevel,
+    ShotSpeedLevel,
+    ShieldLevel,
+    DoublePoints
+}

@@ -1,0 +1,7 @@
+public enum PterodactiloStatus
+{
+    Fly,
+    PreAttack,
+    Attack,
+    Death
+}

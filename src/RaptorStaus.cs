@@ -1,0 +1,9 @@
+public enum RaptorStaus
+{
+    Idle,
+    Walk,
+    Run,
+    Atack,
+    Exit,
+    Death
+}

@@ -1,0 +1,5 @@
+public enum SessionType
+{
+    NewInstall,
+    NewSession
+}

@@ -1,0 +1,6 @@
+public enum SettingsKey
+{
+    Music,
+    SoundEffects,
+    LocationServices
+}

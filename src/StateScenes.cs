@@ -1,0 +1,10 @@
+public enum StateScenes
+{
+    Initializing,
+    Preparing,
+    Ready,
+    Pause,
+    Detonating,
+    GameOver,
+    Win
+}
