@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using StandIn;
@@ -41,6 +42,7 @@ public abstract class World : IDisposable
         Facebook.instance.nextError = null;
         AdColony.Available = Advertisement.Ready = AdColony.Watched = true;
         Advertisement.Outcome = ShowResult.Finished;
+        Engine.LoadingSeconds = 1;
         UnityEngine.Random.seed = 7;
     }
 
@@ -70,6 +72,31 @@ public abstract class World : IDisposable
     protected static GameObject Thing(string name = "Thing")
     {
         return new GameObject(name);
+    }
+
+    /// <summary>Wires what the scene would: a label, object or input for each empty widget field.</summary>
+    protected static T Fill<T>(T component) where T : Component
+    {
+        foreach (var field in typeof(T).GetFields())
+        {
+            if (field.GetValue(component) != null) continue;
+            if (field.FieldType == typeof(UILabel)) field.SetValue(component, Label(field.Name));
+            else if (field.FieldType == typeof(GameObject)) field.SetValue(component, Thing(field.Name));
+            else if (field.FieldType == typeof(UIInput)) field.SetValue(component, new GameObject(field.Name, typeof(UIInput)).GetComponent<UIInput>());
+            else if (field.FieldType == typeof(UILabel[])) field.SetValue(component, Enumerable.Range(0, 10).Select(i => Label(field.Name + i)).ToArray());
+        }
+        return component;
+    }
+
+    /// <summary>A level's CameraManager with its three cameras; its Awake readies the level's singletons.</summary>
+    protected static CameraManager Cameras()
+    {
+        var cameras = Make<CameraManager>();
+        cameras.InitCamera = new GameObject("InitCamera", typeof(Camera)).GetComponent<Camera>();
+        cameras.GameCamera = new GameObject("GameCamera", typeof(Camera)).GetComponent<Camera>();
+        cameras.EndCamera = new GameObject("EndCamera", typeof(Camera)).GetComponent<Camera>();
+        Wake(cameras);
+        return cameras;
     }
 
     protected static void StepUntil(Func<bool> done, float seconds = 10)
