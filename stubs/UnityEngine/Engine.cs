@@ -44,6 +44,8 @@ namespace StandIn
             return prefab;
         }
 
+        public static bool IsPrefab(GameObject go) { return go.prefab; }
+
         /// <summary>Ends the world and starts an empty one at the given level.</summary>
         public static void Reset(string level)
         {

@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 public class SavedProgressTests : World
 {

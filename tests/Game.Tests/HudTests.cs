@@ -1,6 +1,7 @@
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 public class HudTests : World
 {

@@ -3,6 +3,7 @@ using System.Globalization;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Host;
 
 /// <summary>A level's menus as its scene wires them: the fading background, pause, win and lose menus and their panels.</summary>
 public abstract class LevelMenus : World
@@ -19,28 +20,12 @@ public abstract class LevelMenus : World
     {
         Cameras();
         Scene = Singleton<SceneState>.Instance;
-        Pause = Fill(Make<PauseMenu>());
-        Win = Fill(Make<WinMenu>());
-        Lose = Fill(Make<LoseMenu>());
-        HelpPanel = Fill(Make<HangarHelpPanel>());
-        HelpPanel.gameObject.AddComponent<TweenScale>();
-        HelpPanel.TapablePanel = new List<Tapable> { Win, Lose };
-        Win.HelpPanel = Lose.HelpPanel = HelpPanel;
-        NamePanel = Fill(Make<UserNamePanel>());
-        NamePanel.TapablePanel = new List<Tapable> { Win, Lose };
-        foreach (var menu in new WinLoseMenu[] { Win, Lose })
-        {
-            menu.GetComponent<TweenScale>().eventReceiver = menu.gameObject;
-            menu.GetComponent<TweenScale>().callWhenFinished = "InitMoneyCount";
-        }
-        var background = Make<ShowMenuBackground>();
-        background.PauseMenu = Pause;
-        background.WinMenu = Win;
-        background.LoseMenu = Lose;
-        background.UserNamePanel = NamePanel;
-        background.GetComponent<TweenAlpha>().eventReceiver = background.gameObject;
-        background.GetComponent<TweenAlpha>().callWhenFinished = "ShowEnded";
-        Wake(Pause, Win, Lose, HelpPanel, NamePanel, background);
+        var menus = Levels.Menus();
+        Pause = menus.Pause;
+        Win = menus.Win;
+        Lose = menus.Lose;
+        NamePanel = menus.NamePanel;
+        HelpPanel = menus.HelpPanel;
         Engine.LevelLoaded = Loaded.Add;
         Engine.Step(0.02f);
         Scene.SetPreparing();

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using StandIn;
@@ -49,54 +48,6 @@ public abstract class World : IDisposable
     public void Dispose()
     {
         Engine.Reset("");
-    }
-
-    /// <summary>An object as a scene holds it, still asleep so that its fields can be set first.</summary>
-    protected static T Make<T>(string name = null) where T : Component
-    {
-        var go = new GameObject(name ?? typeof(T).Name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    protected static void Wake(params Component[] components)
-    {
-        foreach (var c in components) c.gameObject.SetActive(true);
-    }
-
-    protected static UILabel Label(string name = "Label")
-    {
-        return new GameObject(name, typeof(UILabel)).GetComponent<UILabel>();
-    }
-
-    protected static GameObject Thing(string name = "Thing")
-    {
-        return new GameObject(name);
-    }
-
-    /// <summary>Wires what the scene would: a label, object or input for each empty widget field.</summary>
-    protected static T Fill<T>(T component) where T : Component
-    {
-        foreach (var field in typeof(T).GetFields())
-        {
-            if (field.GetValue(component) != null) continue;
-            if (field.FieldType == typeof(UILabel)) field.SetValue(component, Label(field.Name));
-            else if (field.FieldType == typeof(GameObject)) field.SetValue(component, Thing(field.Name));
-            else if (field.FieldType == typeof(UIInput)) field.SetValue(component, new GameObject(field.Name, typeof(UIInput)).GetComponent<UIInput>());
-            else if (field.FieldType == typeof(UILabel[])) field.SetValue(component, Enumerable.Range(0, 10).Select(i => Label(field.Name + i)).ToArray());
-        }
-        return component;
-    }
-
-    /// <summary>A level's CameraManager with its three cameras; its Awake readies the level's singletons.</summary>
-    protected static CameraManager Cameras()
-    {
-        var cameras = Make<CameraManager>();
-        cameras.InitCamera = new GameObject("InitCamera", typeof(Camera)).GetComponent<Camera>();
-        cameras.GameCamera = new GameObject("GameCamera", typeof(Camera)).GetComponent<Camera>();
-        cameras.EndCamera = new GameObject("EndCamera", typeof(Camera)).GetComponent<Camera>();
-        Wake(cameras);
-        return cameras;
     }
 
     protected static void StepUntil(Func<bool> done, float seconds = 10)
