@@ -260,6 +260,7 @@ namespace StandIn
 
         internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
+            if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var source = original as GameObject ?? ((Component)original).go;
             var map = new Dictionary<Object, Object>();
             var clone = Clone(source, null, map);
