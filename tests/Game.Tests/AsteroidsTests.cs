@@ -25,19 +25,9 @@ public class AsteroidsTests : World
         return Object.FindObjectsOfType(typeof(AsteroidScript)).Cast<AsteroidScript>().ToList();
     }
 
-    /// <summary>Runs frames for the given time and names each asteroid that appears, with its time.</summary>
-    private List<KeyValuePair<float, string>> Spawns(float seconds)
+    private static List<KeyValuePair<float, string>> AsteroidSpawns(float seconds)
     {
-        var spawns = new List<KeyValuePair<float, string>>();
-        var seen = new HashSet<AsteroidScript>();
-        for (var end = Time.time + seconds; Time.time < end;)
-        {
-            Engine.Step(0.02f);
-            var now = Flying();
-            spawns.AddRange(now.Where(a => !seen.Contains(a)).Select(a => new KeyValuePair<float, string>(Time.time, a.name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9'))));
-            seen = new HashSet<AsteroidScript>(now);
-        }
-        return spawns;
+        return Spawns<AsteroidScript>(seconds).Select(s => new KeyValuePair<float, string>(s.Key, s.Value.name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9'))).ToList();
     }
 
     [Fact]
@@ -45,7 +35,7 @@ public class AsteroidsTests : World
     {
         Singleton<Improvements>.Instance.ShieldLevel = 5;
         Play(1);
-        var spawns = Spawns(99);
+        var spawns = AsteroidSpawns(99);
         Assert.Equal(25, spawns.Count);
         Assert.All(spawns, s => Assert.Equal("StandardAsteroidPrefab", s.Value));
         Assert.Equal(4, spawns[1].Key - spawns[0].Key, 1);
@@ -59,12 +49,12 @@ public class AsteroidsTests : World
     public void HigherLevelsSendMoreAndFasterWithTheirOwnMix()
     {
         Play(3);
-        var spawns = Spawns(25);
+        var spawns = AsteroidSpawns(25);
         Assert.Equal(3.7f, spawns[1].Key - spawns[0].Key, 1);
         Assert.Equal(new[] { "BigAsteroidPrefab", "StandardAsteroidPrefab" }, spawns.Select(s => s.Value).Distinct().OrderBy(n => n));
         Engine.Reset("Asteroids");
         Play(7);
-        spawns = Spawns(60);
+        spawns = AsteroidSpawns(60);
         Assert.Equal(3.1f, spawns[1].Key - spawns[0].Key, 1);
         Assert.Contains(spawns, s => s.Value == "GreatAsteroidPrefab");
     }
@@ -133,6 +123,6 @@ public class AsteroidsTests : World
         scene.SetDetonating();
         Engine.Step(0.02f);
         Assert.Empty(Flying());
-        Assert.Empty(Spawns(10));
+        Assert.Empty(AsteroidSpawns(10));
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using StandIn;
@@ -48,6 +50,21 @@ public abstract class World : IDisposable
     public void Dispose()
     {
         Engine.Reset("");
+    }
+
+    /// <summary>Runs frames for the given time and gives each T that appears, with its time.</summary>
+    protected static List<KeyValuePair<float, T>> Spawns<T>(float seconds) where T : Component
+    {
+        var spawns = new List<KeyValuePair<float, T>>();
+        var seen = new HashSet<T>();
+        for (var end = Time.time + seconds; Time.time < end;)
+        {
+            Engine.Step(0.02f);
+            var now = UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToList();
+            spawns.AddRange(now.Where(a => !seen.Contains(a)).Select(a => new KeyValuePair<float, T>(Time.time, a)));
+            seen = new HashSet<T>(now);
+        }
+        return spawns;
     }
 
     protected static void StepUntil(Func<bool> done, float seconds = 10)
