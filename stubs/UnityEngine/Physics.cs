@@ -130,19 +130,27 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>While enabled it moves its object straight toward destination at speed.</summary>
+    /// <summary>Once given a destination, while enabled it moves its object straight toward it at speed.</summary>
     public class NavMeshAgent : Behaviour
     {
-        public Vector3 destination;
+        private Vector3 target;
+        private bool hasPath;
         public float speed = 3.5f;
+
+        public Vector3 destination
+        {
+            get { return hasPath ? target : transform.position; }
+            set { target = value; hasPath = true; }
+        }
 
         internal void Walk()
         {
-            var to = destination - transform.position;
+            if (!hasPath) return;
+            var to = target - transform.position;
             var step = speed * Time.deltaTime;
             if (to.magnitude <= step)
             {
-                transform.position = destination;
+                transform.position = target;
                 return;
             }
             transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0, to.z));
