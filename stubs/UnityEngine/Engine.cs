@@ -49,6 +49,8 @@ namespace StandIn
         /// <summary>Ends the world and starts an empty one at the given level.</summary>
         public static void Reset(string level)
         {
+            // Requests that the old world sent end with it.
+            System.Threading.SpinWait.SpinUntil(() => WWW.inFlight == 0, 10000);
             foreach (var go in Live().Where(g => g.transform.parent == null)) DestroyNow(go);
             // What the teardown itself made ends too.
             foreach (var go in objects)

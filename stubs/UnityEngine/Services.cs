@@ -176,6 +176,7 @@ namespace UnityEngine
     public sealed class WWW
     {
         private static readonly HttpClient client = new HttpClient();
+        internal static int inFlight;
         private volatile bool done;
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -188,6 +189,7 @@ namespace UnityEngine
                     request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
                 }
             }
+            System.Threading.Interlocked.Increment(ref inFlight);
             Task.Run(() => Send(request));
         }
 
@@ -204,6 +206,7 @@ namespace UnityEngine
                 error = e.Message;
             }
             done = true;
+            System.Threading.Interlocked.Decrement(ref inFlight);
         }
 
         public bool isDone { get { return done; } }

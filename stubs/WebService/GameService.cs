@@ -96,6 +96,16 @@ public sealed class GameService : IDisposable
         }
     }
 
+    /// <summary>Forgets every user and purchase, for a test that starts from an empty service.</summary>
+    public void Reset()
+    {
+        lock (users)
+        {
+            users.Clear();
+            Purchases.Clear();
+        }
+    }
+
     public void Dispose()
     {
         listener.Close();

@@ -38,6 +38,7 @@ public abstract class World : IDisposable
         Engine.Reset(level);
         PlayerPrefs.DeleteAll();
         Messenger.Cleanup();
+        Service.Reset();
         FlurryAndroid.Events.Clear();
         GoogleIAB.AnswerPaidInTests(false);
         Facebook.instance.nextError = null;
@@ -65,6 +66,16 @@ public abstract class World : IDisposable
             seen = new HashSet<T>(now);
         }
         return spawns;
+    }
+
+    /// <summary>Makes a call that answers through a callback, and runs frames until it answers.</summary>
+    protected static T Ask<T>(Action<Action<T>> call)
+    {
+        var answered = false;
+        var answer = default(T);
+        call(a => { answer = a; answered = true; });
+        StepUntil(() => answered);
+        return answer;
     }
 
     protected static void StepUntil(Func<bool> done, float seconds = 10)
