@@ -42,6 +42,8 @@ public static class Program
         Engine.Run(0.5f);
         Console.WriteLine("Saved: Asteroids level {0}, {1} coins, {2} points; next: {3}", Singleton<GameState>.Instance.AsteroidsLevel,
                           Singleton<GameState>.Instance.Money, Singleton<GameState>.Instance.Points, Application.loadedLevelName);
+        // Ends the world once what it sent to the web service has arrived.
+        Engine.Reset("");
         return 0;
     }
 }

@@ -431,9 +431,9 @@ public class LoadingTests : World
     }
 }
 
-public class AboutAndOldDataTests : World
+public class AboutTests : World
 {
-    public AboutAndOldDataTests() : base("About") { }
+    public AboutTests() : base("About") { }
 
     [Fact]
     public void TheAboutScreenPlaysMusicAndGoesBack()
@@ -446,25 +446,5 @@ public class AboutAndOldDataTests : World
         about.MainMenuClick();
         Engine.Run(0.4f);
         Assert.Equal("MainMenu", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void TheOldDataPanelsNoKeepsTheLocalData()
-    {
-        var below = new GameObject("MainMenu", typeof(Tapable)).GetComponent<Tapable>();
-        var panel = Fill(Make<OldDataPanel>());
-        panel.ErrorLabel.AddComponent<UILabel>();
-        panel.TapablePanel = below;
-        Wake(panel);
-        Engine.Step(0.02f);
-        Assert.False(panel.gameObject.activeSelf);
-        Assert.Equal("Error", panel.ErrorLabel.GetComponent<UILabel>().text);
-        panel.ShowOldDataPanel();
-        Assert.True(below.Tapado);
-        Assert.Equal(new[] { "Saved data was found", "Yes", "No" }, new[] { panel.DataDetected1.text, panel.YesLabel.text, panel.NoLabel.text });
-        Assert.False(panel.Loader.activeSelf);
-        panel.NoClick();
-        Assert.False(panel.gameObject.activeSelf);
-        Assert.False(below.Tapado);
     }
 }

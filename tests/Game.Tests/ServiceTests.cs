@@ -9,7 +9,7 @@ using static Host;
 
 public class WebSyncTests : World
 {
-    private static void Keep(string name, int money, int shieldLevel)
+    internal static void Keep(string name, int money, int shieldLevel)
     {
         Singleton<GameState>.Instance.UserName = name;
         Singleton<GameState>.Instance.SetMoney(money);
@@ -37,20 +37,45 @@ public class WebSyncTests : World
         StepUntil(() => Service.Purchases.Count == 1);
         Assert.Equal("coins500", (string)Service.Purchases[0]["ProductId"]);
     }
+}
 
-    [Fact]
-    public void YesOnTheOldDataPanelRestoresTheRemoteUser()
+public class OldDataPanelTests : World
+{
+    private readonly OldDataPanel panel;
+    private readonly Tapable below;
+
+    public OldDataPanelTests() : base("MainMenu")
     {
-        Keep("Ada", 900, 2);
-        Singleton<GameState>.Instance.SetLevels(1, 0, 0);
-        Singleton<GameState>.Instance.SetMoney(5);
-        Singleton<Improvements>.Instance.ShieldLevel = 0;
-        var below = new GameObject("MainMenu", typeof(Tapable)).GetComponent<Tapable>();
-        var panel = Fill(Make<OldDataPanel>());
+        below = new GameObject("MainMenu", typeof(Tapable)).GetComponent<Tapable>();
+        panel = Fill(Make<OldDataPanel>());
         panel.ErrorLabel.AddComponent<UILabel>();
         panel.TapablePanel = below;
         Wake(panel);
         Engine.Step(0.02f);
+    }
+
+    [Fact]
+    public void NoKeepsTheLocalData()
+    {
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.Equal("Error", panel.ErrorLabel.GetComponent<UILabel>().text);
+        panel.ShowOldDataPanel();
+        Assert.True(below.Tapado);
+        Assert.Equal(new[] { "Saved data was found", "Yes", "No" }, new[] { panel.DataDetected1.text, panel.YesLabel.text, panel.NoLabel.text });
+        Assert.False(panel.Loader.activeSelf);
+        panel.NoClick();
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.False(below.Tapado);
+        StepUntil(() => Ask<bool>(Singleton<WebManager>.Instance.AsRemoteUserData));
+    }
+
+    [Fact]
+    public void YesRestoresTheRemoteUser()
+    {
+        WebSyncTests.Keep("Ada", 900, 2);
+        Singleton<GameState>.Instance.SetLevels(1, 0, 0);
+        Singleton<GameState>.Instance.SetMoney(5);
+        Singleton<Improvements>.Instance.ShieldLevel = 0;
         panel.ShowOldDataPanel();
         panel.YesClick();
         Assert.True(panel.Loader.activeSelf);
@@ -67,11 +92,6 @@ public class WebSyncTests : World
     [Fact]
     public void AFailedFetchShowsTheErrorThenOffersTheChoiceAgain()
     {
-        var panel = Fill(Make<OldDataPanel>());
-        panel.ErrorLabel.AddComponent<UILabel>();
-        panel.TapablePanel = new GameObject("MainMenu", typeof(Tapable)).GetComponent<Tapable>();
-        Wake(panel);
-        Engine.Step(0.02f);
         panel.ShowOldDataPanel();
         panel.YesClick();
         StepUntil(() => panel.ErrorLabel.activeSelf);
