@@ -5,7 +5,6 @@ using UnityEngine;
 
 public class MovingJoystick
 {
-    public string joystickName;
     public Vector2 joystickAxis;
 }
 
@@ -22,7 +21,7 @@ public class EasyJoystick : MonoBehaviour
     {
         if ((JoystickTouch.x != 0 || JoystickTouch.y != 0) && On_JoystickMove != null)
         {
-            On_JoystickMove(new MovingJoystick { joystickName = name, joystickAxis = JoystickTouch });
+            On_JoystickMove(new MovingJoystick { joystickAxis = JoystickTouch });
         }
     }
 }

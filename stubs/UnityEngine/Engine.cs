@@ -32,7 +32,6 @@ namespace StandIn
         public static bool HasQuit { get; internal set; }
         public static readonly List<string> OpenedUrls = new List<string>();
         public static readonly List<string> ClipsPlayed = new List<string>();
-        public static readonly List<Exception> Errors = new List<Exception>();
 
         internal static IEnumerable<GameObject> Live() { return objects.Where(g => !g.destroyed).ToList(); }
 
@@ -68,7 +67,6 @@ namespace StandIn
             HasQuit = false;
             OpenedUrls.Clear();
             ClipsPlayed.Clear();
-            Errors.Clear();
             Time.time = 0;
             Time.deltaTime = 0;
             Time.timeScale = 1;
@@ -392,7 +390,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     public static class Input
     {

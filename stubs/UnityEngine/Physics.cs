@@ -187,8 +187,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop() { current = null; }
-
         public void Stop(string name)
         {
             if (current == name) current = null;

@@ -21,11 +21,7 @@ namespace UnityEngine
 
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 
-        public static void LogException(Exception exception)
-        {
-            StandIn.Engine.Errors.Add(exception);
-            Console.Error.WriteLine(exception);
-        }
+        public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }
     }
 
     /// <summary>Kept in a JSON file: PLAYERPREFS_FILE, or PlayerPrefs.json beside the program.</summary>
