@@ -118,13 +118,12 @@ namespace StandIn
                 if (!mb.destroyed && mb.enabled && mb.go.activeInHierarchy) Send(mb, "Update");
             }
 
-            foreach (var mb in Scripts().Where(m => m.routines.Count > 0))
+            // Coroutines started while these run wait for the next frame.
+            foreach (var pair in Scripts().SelectMany(m => m.routines.Select(r => new KeyValuePair<MonoBehaviour, Coroutine>(m, r))).ToList())
             {
-                foreach (var routine in mb.routines.ToArray())
-                {
-                    if (mb.destroyed || !mb.go.activeInHierarchy || !mb.routines.Contains(routine)) continue;
-                    if (Advance(routine, true)) mb.routines.Remove(routine);
-                }
+                var mb = pair.Key;
+                if (mb.destroyed || !mb.go.activeInHierarchy || !mb.routines.Contains(pair.Value)) continue;
+                if (Advance(pair.Value, true)) mb.routines.Remove(pair.Value);
             }
 
             foreach (var due in destroyLater.Where(d => d.Key <= Time.time).ToList())

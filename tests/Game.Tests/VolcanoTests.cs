@@ -269,8 +269,10 @@ public class PterodactylTests : VolcanoLevel
         Assert.True(trees.HighMemoryTrees.activeSelf);
         Singleton<GameState>.Instance.SetLevels(2, 2, 8);
         trees.HighMemoryTrees.SetActive(false);
-        Wake(Make<VolcanoTreeManager>());
-        Object.FindObjectsOfType(typeof(VolcanoTreeManager)).Cast<VolcanoTreeManager>().Last().HighMemoryTrees = trees.HighMemoryTrees;
+        var later = Make<VolcanoTreeManager>();
+        later.HighMemoryTrees = trees.HighMemoryTrees;
+        Wake(later);
+        Engine.Step(0.02f);
         Assert.False(trees.HighMemoryTrees.activeSelf);
     }
 }
