@@ -200,8 +200,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return go.tag == tag; }
 
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-
         public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 
         public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }

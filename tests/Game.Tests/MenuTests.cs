@@ -131,7 +131,7 @@ public class WinMenuTests : LevelMenus
     }
 
     [Fact]
-    public void HangarStarMapAndMainMenuSaveTheLevelToo()
+    public void HangarSavesTheLevelToo()
     {
         WinWith(10, 30);
         Win.HangarClick();
