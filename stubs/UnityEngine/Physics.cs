@@ -130,27 +130,28 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Once given a destination, while enabled it moves its object straight toward it at speed.</summary>
+    /// <summary>Once given a destination, while enabled it moves its object straight toward it at speed, and stops there until given another.</summary>
     public class NavMeshAgent : Behaviour
     {
         private Vector3 target;
-        private bool hasPath;
+        private bool hasPath, arrived;
         public float speed = 3.5f;
 
         public Vector3 destination
         {
             get { return hasPath ? target : transform.position; }
-            set { target = value; hasPath = true; }
+            set { target = value; hasPath = true; arrived = false; }
         }
 
         internal void Walk()
         {
-            if (!hasPath) return;
+            if (!hasPath || arrived) return;
             var to = target - transform.position;
             var step = speed * Time.deltaTime;
             if (to.magnitude <= step)
             {
                 transform.position = target;
+                arrived = true;
                 return;
             }
             transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0, to.z));

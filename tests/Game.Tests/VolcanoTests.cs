@@ -207,8 +207,9 @@ public class OstrichTests : VolcanoLevel
         Assert.Equal(31, ostrich.GetComponent<NavMeshAgent>().speed);
         StepUntil(() => animator.GetBool("AvestruzAttack"));
         var x = ostrich.transform.position.x;
-        Engine.Run(1);
-        Assert.InRange(ostrich.transform.position.x, x - 2.3f, x + 2.3f);
+        var sway = Enumerable.Range(0, 50).Select(_ => { Engine.Step(0.02f); return ostrich.transform.position.x - x; }).ToList();
+        Assert.All(sway, d => Assert.InRange(d, -2.3f, 2.3f));
+        Assert.True(sway.Max() > 1.5f && sway.Min() < -1.5f);
         ostrich.SendMessage("AvestruzAttack", 0);
         Assert.Equal(97, Scene.ShieldPoints);
         ostrich.CustomDamage(1);
