@@ -19,6 +19,7 @@ public sealed class Ship
     public ShotScript Shot;
     public CannonScript Left, Right;
     public LaserPointerScript Laser;
+    public PropulsionScript Propulsion;
 }
 
 public sealed class Menus
@@ -86,6 +87,8 @@ public static class Levels
         ship.Shot.LeftCannon = ship.Left.transform;
         ship.Shot.RightCannon = ship.Right.transform;
         ship.Laser = Child(cannons, "Laser", new Vector3(0, 0, 6)).AddComponent<LaserPointerScript>();
+        ship.Propulsion = Child(ship.Root, "Propulsion", new Vector3(0, 0, -8)).AddComponent<PropulsionScript>();
+        ship.Propulsion.gameObject.AddComponent<MeshRenderer>();
         ship.Arrival = ship.Root.AddComponent<InitializeShip>();
         ship.Root.SetActive(true);
         return ship;

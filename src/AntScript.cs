@@ -134,7 +134,6 @@ public class AntScript : InsectScript {
         defensePoints = defensePoints - points;
         if (defensePoints > 0) {
 		    Singleton<AudioManager>.Instance.PlaySound(AudioKey.InsectImpact, thisTransform.position.z);
-		    Singleton<AudioManager>.Instance.PlaySound(AudioKey.InsectImpact, thisTransform.position.z);
 		    Instantiate(DeathEffect, new Vector3(thisTransform.position.x, thisTransform.position.y + 1.5f, thisTransform.position.z), thisTransform.rotation);
 		    return true;
 		}

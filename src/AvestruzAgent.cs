@@ -96,6 +96,11 @@ public class AvestruzAgent : Enemy
 		else if (e.NewState == StateScenes.Ready && e.OldState == StateScenes.Pause)
 		{
 			animator.enabled = true;
+			// A dead one keeps its agent off, as SetDeath left it, so the body does not run again.
+			if (currentStatus == AvestruzStaus.Death)
+			{
+				return;
+			}
 			navigation.enabled = true;
 
 			// On resume the destination is set again, because the agent was disabled while paused.

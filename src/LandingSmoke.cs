@@ -25,4 +25,13 @@ public class LandingSmoke : MonoBehaviour {
         particleAnimator.sizeGrow += Time.deltaTime * 2;
     }
 
+    private void OnDestroy() {
+        // Past Preparing the listener is already removed, and the second removal's complaint is
+        // not an error.
+        try {
+            Messenger.RemoveListener<SceneStateChangedEventArgs>(ConstValues.SceneStatusChanged, SceneStateChanged);
+        } catch {
+        }
+    }
+
 }

@@ -9,7 +9,7 @@ public class Number : MonoBehaviour {
     }
 
     private void Update() {
-        thisTransform.localPosition = new Vector3(thisTransform.position.x, (thisTransform.position.y + Time.deltaTime), thisTransform.position.z);
+        thisTransform.localPosition = new Vector3(thisTransform.localPosition.x, (thisTransform.localPosition.y + Time.deltaTime), thisTransform.localPosition.z);
     }
 
 }

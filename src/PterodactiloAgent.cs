@@ -47,6 +47,8 @@ public class PterodactiloAgent : Enemy
     private void Awake()
     {
         thisCollider = GetComponent<MeshCollider>();
+        // Taken here, since the pool sends OnSpawned before Start on the first spawn.
+        animator = GetComponent<Animator>();
         WayPoint[] wayPoints = FindObjectsOfType(typeof(WayPoint)) as WayPoint[];
         IEnumerable<WayPoint> pteroWayPoints = wayPoints.Where(w => w.name.Contains("PteroWayPoint"));
         // Waypoints are ordered by name, so the route order depends on how the scene objects are
@@ -65,7 +67,6 @@ public class PterodactiloAgent : Enemy
 	
 	void Start()
 	{
-        animator = GetComponent<Animator>();
 		thisTransform = this.transform;
 		shipTarget = GameObject.Find("AttackPoint").transform;
         shipDamage = FindObjectOfType(typeof(RecibeDamage)) as RecibeDamage;
@@ -93,9 +94,8 @@ public class PterodactiloAgent : Enemy
         path = UnityEngine.Random.Range(0, 100) < 50 ? WayPointsLeft : WayPointsRight;
 		pathIndex = 0;
 		currentTarget = path[0];
-		// Sets the field rather than the property, so animator flags from an earlier life in the
-		// pool are not cleared here.
-		currentStatus = PterodactiloStatus.Fly;
+		// Set through the property, so animator flags from an earlier life in the pool are cleared.
+		CurrentStatus = PterodactiloStatus.Fly;
 		// Health and fall speed are reset on every spawn because pooled instances are reused.
 		defensePoints = totalDefensePoints;
 		fallSpeed = 1;

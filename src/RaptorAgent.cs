@@ -77,6 +77,11 @@ public class RaptorAgent : Enemy
         else if(e.NewState == StateScenes.Ready && e.OldState == StateScenes.Pause)
         {
             animationManager.animator.enabled = true;
+            // A dead one keeps its agent off, as SetDeath left it, so the body does not walk away.
+            if (currentStatus == RaptorStaus.Death)
+            {
+                return;
+            }
             navigation.enabled = true;
             // After a pause, the destination is set again because disabling the NavMeshAgent drops
             // its path.

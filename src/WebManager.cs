@@ -74,13 +74,15 @@ public class WebManager : Singleton<WebManager> {
                           new Dictionary<string, string> { { "Content-Type", "application/json" } });
         yield return www;
 
+        // A failed request or an answer that does not parse reaches the caller as null.
+        UserAndroid response = null;
         try {
             if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text)) {
-                var response = JsonConvert.DeserializeObject<UserAndroid>(www.text);
-                responseCallback(response);
+                response = JsonConvert.DeserializeObject<UserAndroid>(www.text);
             }
         } catch (Exception) {
         }
+        responseCallback(response);
     }
 
     public void GetRanking(Action<RankingData> responseCallback) {
@@ -95,13 +97,15 @@ public class WebManager : Singleton<WebManager> {
                           new Dictionary<string, string> { { "Content-Type", "application/json" } });
         yield return www;
 
+        // A failed request or an answer that does not parse reaches the caller as null.
+        RankingData response = null;
         try {
             if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text)) {
-                var response = JsonConvert.DeserializeObject<RankingData>(www.text);
-                responseCallback(response != null && response.Items != null ?  response : null);
+                response = JsonConvert.DeserializeObject<RankingData>(www.text);
             }
         } catch (Exception) {
         }
+        responseCallback(response != null && response.Items != null ?  response : null);
     }
 
     public void SavePurchase(GooglePurchase purchase, string price) {

@@ -94,6 +94,8 @@ public class HudTests : World
     public void EffectsMoveAndTheLandingSmokeEndsWhenPreparing()
     {
         var number = Make<Number>();
+        number.transform.parent = new GameObject("NumberEffect").transform;
+        number.transform.parent.position = new Vector3(4, 10, 0);
         var planet = Make<SU_Planet>();
         planet.planetRotation = new Vector3(0, 10, 0);
         var smoke = Make<LandingSmoke>();

@@ -167,7 +167,7 @@ public class InsectTests : MineLevel
         Engine.Step(0.02f);
         Scene.InitializeEnemies(1);
         Assert.True(ant.Damage(1));
-        Assert.Equal(new[] { "InsectImpact", "InsectImpact" }, Engine.ClipsPlayed);
+        Assert.Equal(new[] { "InsectImpact" }, Engine.ClipsPlayed);
         Assert.Equal(0, Scene.OnlySceneMoney);
         ant.Damage(1);
         Assert.Equal(5, Scene.OnlySceneMoney);

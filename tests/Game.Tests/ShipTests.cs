@@ -237,11 +237,13 @@ public class ShipDamageTests : ReadyShip
     public void AtZeroShieldTheShipBlowsUpASecondAfterDetonating()
     {
         Arrive();
+        Assert.False(Ship.Propulsion.renderer.enabled);
         Ship.Damage.Damage(100);
         Assert.Equal(StateScenes.Detonating, Scene.CurrentState);
         Ship.Damage.Damage(100);
         Engine.Run(0.9f);
         Assert.True(Ship.Root != null);
+        Assert.True(Ship.Propulsion.renderer.enabled);
         Engine.Run(0.2f);
         Assert.True(Ship.Root == null);
         Assert.Equal(4, Object.FindObjectsOfType(typeof(GameObject)).Count(g => g.name == "ShipExplosion(Clone)"));

@@ -254,6 +254,8 @@ public class PterodactylTests : VolcanoLevel
         flyer.SendMessage("FallEnd");
         Engine.Run(3.1f);
         Assert.False(flyer.gameObject.activeSelf);
+        Assert.Same(flyer.transform, PoolManager.Pools[ConstValues.PterodactiloPool].Spawn(Ptero.transform, new Vector3(0, 30, 250), Quaternion.identity));
+        Assert.False(animator.GetBool("Death") || animator.GetBool("Attack") || animator.GetBool("PreAttack"));
         Engine.Run(1);
         Assert.Equal(StateScenes.Win, Scene.CurrentState);
     }

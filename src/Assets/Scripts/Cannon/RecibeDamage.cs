@@ -43,8 +43,8 @@ namespace Assets.Scripts.Cannon
 		{		
 			if(_shakeIntensity > 0)
 			{
-				// Jitter is around the pose captured at the last hit. Starting at 0.04 and falling
-				// by 0.15 per second, the shake lasts about 0.27 s.
+				// Jitter is around the pose captured when the shake began. Starting at 0.04 and
+				// falling by 0.15 per second, the shake lasts about 0.27 s, then the pose is put back.
 				thisTransform.position = _originPosition + Random.insideUnitSphere * _shakeIntensity;
 				thisTransform.rotation = new Quaternion(_originRotation.x + Random.Range (-_shakeIntensity, _shakeIntensity) * .2f,
 									  _originRotation.y + Random.Range (-_shakeIntensity, _shakeIntensity) * .2f,
@@ -52,6 +52,11 @@ namespace Assets.Scripts.Cannon
 										_originRotation.w + Random.Range (-_shakeIntensity, _shakeIntensity) * .2f);
 				
 				_shakeIntensity -= ShakeDecay * Time.deltaTime;
+				if(_shakeIntensity <= 0)
+				{
+					thisTransform.position = _originPosition;
+					thisTransform.rotation = _originRotation;
+				}
 			}
 			
 			if(!_entringDestroy)
@@ -96,8 +101,12 @@ namespace Assets.Scripts.Cannon
 			}
 			else
 			{
-				_originPosition = thisTransform.position;
-				_originRotation = thisTransform.rotation;
+				// A hit during a shake keeps the pose from before it, not a jittered one.
+				if(_shakeIntensity <= 0)
+				{
+					_originPosition = thisTransform.position;
+					_originRotation = thisTransform.rotation;
+				}
 				_shakeIntensity = InitialShakeIntensity;
 			}
 		}

@@ -55,8 +55,10 @@ namespace Assets.Scripts.Effects {
         }
 
         private void Fixed() {
+            // Raised once, on the frame that passes 0.4 seconds.
+            var beforeExpansion = _fixedTime <= 0.4f;
             _fixedTime += Time.deltaTime;
-            if (_fixedTime > 0.4f && Expanded != null)
+            if (_fixedTime > 0.4f && beforeExpansion && Expanded != null)
                 Expanded(null, null);
             if (_fixedTime > 1.5f)
                 _currentEffectAnim = EffectAnim.Decrease;

@@ -4,8 +4,7 @@ namespace Assets.Scripts.Effects {
     public class PropulsionScript : MonoBehaviour {
 
         private void Update() {
-            if (Singleton<SceneState>.Instance.CurrentState != StateScenes.Detonating)
-                renderer.enabled = false;
+            renderer.enabled = Singleton<SceneState>.Instance.CurrentState == StateScenes.Detonating;
         }
     }
 }
