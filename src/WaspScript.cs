@@ -100,7 +100,7 @@ public class WaspScript : InsectScript
         if (e.NewState == StateScenes.Detonating)
         {
             StopCoroutine("Atack");
-            SetDeroying();
+            SetDestroying();
         }
         else if (e.NewState == StateScenes.Pause && thisAnimation.IsPlaying("Fly"))
         {
@@ -124,7 +124,7 @@ public class WaspScript : InsectScript
         }
     }
 
-    private void SetDeroying()
+    private void SetDestroying()
     {
         atack = false;
         target = FirstTarget;
@@ -151,7 +151,7 @@ public class WaspScript : InsectScript
             if (Singleton<SceneState>.Instance.CurrentState == StateScenes.Detonating ||              
                 Singleton<SceneState>.Instance.CurrentState == StateScenes.GameOver)
             {
-                SetDeroying();
+                SetDestroying();
                 break;
             }
 
@@ -160,7 +160,7 @@ public class WaspScript : InsectScript
             if (Singleton<SceneState>.Instance.CurrentState == StateScenes.Detonating ||
                 Singleton<SceneState>.Instance.CurrentState == StateScenes.GameOver)
             {
-                SetDeroying();
+                SetDestroying();
                 break;
             }
             
