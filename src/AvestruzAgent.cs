@@ -163,8 +163,7 @@ public class AvestruzAgent : Enemy
 
 		// localPosition is copied into world position, so this assumes the waypoints have no
 		// offset parent.
-		Vector3 position = wayPoint.localPosition;
-		thisTransform.position = new Vector3(position.x, position.y, position.z);
+		thisTransform.position = wayPoint.localPosition;
 
 		currentTarget = wayPoint;
 	}

@@ -124,8 +124,7 @@ public class RaptorAgent : Enemy
 
         // Uses the local position as a world position, which only matches when the waypoint has no
         // transformed parent.
-        Vector3 localPosition = wayPoint.localPosition;
-        thisTransform.position = new Vector3(localPosition.x, localPosition.y, localPosition.z);
+        thisTransform.position = wayPoint.localPosition;
         currentTarget = wayPoint;
 	}
 	

@@ -13,8 +13,7 @@ public class SceneInitializationScript : MonoBehaviour
 
 	private void Start()
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.HiperspaceEffect);
-		this._hyperspaceScript = gameObject.GetComponent<HyperspaceScript>();
+		this._hyperspaceScript = ((GameObject)UnityEngine.Object.Instantiate(this.HiperspaceEffect)).GetComponent<HyperspaceScript>();
 		// The ship is initialised only after the hyperspace effect has expanded.
 		this._hyperspaceScript.Expanded += this.HyperspaceScriptExpanded;
 	}

@@ -6,9 +6,8 @@ public class VolcanoTreeManager : MonoBehaviour
 
 	private void Start()
 	{
-		int systemMemorySize = SystemInfo.systemMemorySize;
 		// systemMemorySize is in megabytes; extra trees need over 700 MB and VolcanoLevel below 8.
-		if (systemMemorySize > 700 && Singleton<GameState>.Instance.VolcanoLevel < 8)
+		if (SystemInfo.systemMemorySize > 700 && Singleton<GameState>.Instance.VolcanoLevel < 8)
 		{
 			this.HighMemoryTrees.SetActive(true);
 		}
