@@ -41,6 +41,5 @@ public class AboutPanel : MonoBehaviour
 		// The short delay gives the click sound time to start before the scene changes.
 		yield return new WaitForSeconds(0.3f);
 		Application.LoadLevel("MainMenu");
-		yield break;
 	}
 }

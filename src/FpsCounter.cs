@@ -46,7 +46,7 @@ public class FpsCounter : MonoBehaviour
 		{
 			// Mean of per-frame rates in the window, e.g. frames at 60, 30 and 30 give 40. Before the
 			// first Update no frame is counted, and the rate reads 0.
-			float fps = this.frames > 0 ? this.accum / (float)this.frames : 0f;
+			float fps = this.frames > 0 ? this.accum / this.frames : 0f;
 			// Clamped so the format is f0 to f10; with nbDecimal 1, 40 shows as 40.0.
 			this.sFPS = fps.ToString("f" + Mathf.Clamp(this.nbDecimal, 0, 10));
 			if (fps < 15f)

@@ -30,6 +30,5 @@ public class MineInitialization : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.5f);
 		Singleton<SceneState>.Instance.SetPreparing();
-		yield break;
 	}
 }

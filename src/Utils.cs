@@ -50,7 +50,7 @@ public class Utils
         }
         // amp·sin(2π(r/waveLen + phase))·e^(−decay·|r|); r 0.25, waveLen 1, phase 0, amp 2, decay
         // 0 gives 2.
-        float num = 6.2831855f * ((radius / waveLen) + phase);
-        return ((amp * Mathf.Sin(num)) * Mathf.Exp(-decay * Mathf.Abs(radius)));
+        float angle = 2f * Mathf.PI * ((radius / waveLen) + phase);
+        return ((amp * Mathf.Sin(angle)) * Mathf.Exp(-decay * Mathf.Abs(radius)));
     }
 }

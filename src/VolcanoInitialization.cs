@@ -17,6 +17,5 @@ public class VolcanoInitialization : MonoBehaviour
 		// A fixed 5.5-second delay from Start, independent of the intro's state.
 		yield return new WaitForSeconds(5.5f);
 		Singleton<SceneState>.Instance.SetPreparing();
-		yield break;
 	}
 }
